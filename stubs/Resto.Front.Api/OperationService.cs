@@ -44,17 +44,20 @@ namespace Resto.Front.Api
 
         public void TryEditCurrentOrder(Action<(IOrder, IOperationService)> edit)
         {
-            if (CurrentOrder is null)
-                throw new NotSupportedException("No order is open in the order editor.");
+            lock (this)
+            {
+                if (CurrentOrder is null)
+                    throw new NotSupportedException("No order is open in the order editor.");
 
-            _editingCurrentOrder = true;
-            try
-            {
-                edit((CurrentOrder, this));
-            }
-            finally
-            {
-                _editingCurrentOrder = false;
+                _editingCurrentOrder = true;
+                try
+                {
+                    edit((CurrentOrder, this));
+                }
+                finally
+                {
+                    _editingCurrentOrder = false;
+                }
             }
         }
     }

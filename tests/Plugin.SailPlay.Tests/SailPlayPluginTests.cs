@@ -16,6 +16,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -67,18 +68,32 @@ namespace Plugin.SailPlay.Tests
             Assert.Equal(42, order.GetExternalData<int>("key"));
         }
 
+        private static void WaitFor(Func<bool> condition)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(10);
+            while (!condition() && DateTime.UtcNow < deadline)
+                Thread.Sleep(10);
+        }
+
         [Fact]
-        public void TrySetExternalData_OnTheOrderOpenInTheEditor_LandsThroughTryEditCurrentOrder()
+        public void TrySetExternalData_OnTheOrderOpenInTheEditor_LandsThroughTryEditCurrentOrder_OnThatOrder()
         {
             var order = AddOrder();
+            var next = AddOrder();
             _operations.CurrentOrder = order;
 
             order.TrySetExternalData("key", "value");
-
-            var deadline = DateTime.UtcNow.AddSeconds(10);
-            while (order.GetExternalData<string>("key") is null && DateTime.UtcNow < deadline)
-                Thread.Sleep(10);
+            WaitFor(() => order.GetExternalData<string>("key") is not null);
             Assert.Equal("value", order.GetExternalData<string>("key"));
+
+            lock (_operations)
+            {
+                order.TrySetExternalData("key", "again");
+                _operations.CurrentOrder = next;
+            }
+            WaitFor(() => order.GetExternalData<string>("key") == "again" || next.GetExternalData<string>("key") is not null);
+            Assert.Equal("again", order.GetExternalData<string>("key"));
+            Assert.Null(next.GetExternalData<string>("key"));
         }
 
         [Fact]
@@ -91,7 +106,7 @@ namespace Plugin.SailPlay.Tests
         }
 
         [Fact]
-        public void SetSailPlayAttributes_TakesTheCurrentUserAsCashier_AndLeavesDeliveryOrdersAlone()
+        public async Task SetSailPlayAttributes_TakesTheCurrentUserAsCashier_LeavesDeliveryOrdersAlone_AndGivesUpOnALockedOrder()
         {
             var order = AddOrder();
             var delivery = new DeliveryOrder();
@@ -105,6 +120,12 @@ namespace Plugin.SailPlay.Tests
             Assert.Equal(_operations.CurrentUser.Id.ToString(), stored["CashierId"]);
             Assert.Equal(waiterId.ToString(), stored["WaiterId"]);
             Assert.Null(_operations.TryGetOrderExternalDataByKey(delivery, "ExternalData_json"));
+
+            var open = AddOrder();
+            _operations.CurrentOrder = open;
+            var setting = Task.Run(() => open.SetSailPlayAttributes(new PurchaseAttributes()));
+            Assert.Same(setting, await Task.WhenAny(setting, Task.Delay(TimeSpan.FromSeconds(30))));
+            Assert.Null(_operations.TryGetOrderExternalDataByKey(open, "ExternalData_json"));
         }
 
         [Fact]
@@ -123,14 +144,15 @@ namespace Plugin.SailPlay.Tests
                     SecondaryComponent = new() { Product = Sku("HALF2"), ResultSum = 250 },
                     CommonModifiers = new[] { new OrderModifierItem { Product = Sku("CHEESE"), Amount = 1, ResultSum = 30 } }
                 },
-                deleted);
+                deleted,
+                new OrderProductItem { Amount = 1, ResultSum = 5 });
 
             Assert.All(order.Items.GetCart(order).Values, product => Assert.Null(product.MtsCashback));
 
             var cart = order.SetCashbackGiftId(gift).Items.GetCart(order);
 
-            Assert.Equal(new[] { gift.ToString(), "SYRUP", "DELIVERY", "HALF1", "HALF2", "CHEESE" }, cart.Values.Select(product => product.Sku));
-            Assert.Equal(new bool?[] { true, false, false, false, false, false }, cart.Values.Select(product => product.MtsCashback));
+            Assert.Equal(new[] { gift.ToString(), "SYRUP", "DELIVERY", "HALF1", "HALF2", "CHEESE", null }, cart.Values.Select(product => product.Sku));
+            Assert.Equal(new bool?[] { true, false, false, false, false, false, false }, cart.Values.Select(product => product.MtsCashback));
             Assert.Equal(gift.ToString(), cart[cart.Values.Single(product => product.Sku == "SYRUP").ParentPositionNum.Value].Sku);
             Assert.Equal(1, cart.Values.Single(product => product.Sku == "DELIVERY").Quantity);
             Assert.Equal(2, cart.Values.Single(product => product.Sku == "HALF2").Quantity);

@@ -35,7 +35,7 @@ namespace Plugin.SailPlay.App.Extensions
             if (!giftId.HasValue)
                 return null;
 
-            return product.Sku.Equals(giftId.Value.ToString(), StringComparison.OrdinalIgnoreCase);
+            return string.Equals(product.Sku, giftId.Value.ToString(), StringComparison.OrdinalIgnoreCase);
         }
 
         public static IEnumerable<Product> GetProducts(this IEnumerable<IOrderRootItem> orderRootItems)

@@ -48,7 +48,7 @@ namespace Plugin.SailPlay.App.Extensions.Order
                         _operationService.TryEditCurrentOrder(editContext =>
                         {
                             order = order.GetCurrentVersion();
-                            externalData = editContext.Item1.SetExternalData(key, data, editContext.Item2);
+                            externalData = order.SetExternalData(key, data, editContext.Item2);
                         });
                     }
                     catch (NotSupportedException e)

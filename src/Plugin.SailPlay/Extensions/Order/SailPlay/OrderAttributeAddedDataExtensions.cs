@@ -34,7 +34,7 @@ namespace Plugin.SailPlay.App.Extensions.Order.SailPlay
             try
             {
                 Policy.Handle<Exception>()
-                .RetryForever(ex =>
+                .WaitAndRetry(5, retryNumber => TimeSpan.FromMilliseconds(500), (ex, timeSpan) =>
                 {
 
                 })
