@@ -49,6 +49,13 @@ namespace Plugin.SailPlay.Tests
         private static PaymentItem Payment(string bin, decimal sum) =>
             new() { Sum = sum, AdditionalData = new ExternalPaymentItemAdditionalData { CustomData = $"{{\"Bin\":\"{bin}\"}}" } };
 
+        private static void WaitFor(Func<bool> condition)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(10);
+            while (!condition() && DateTime.UtcNow < deadline)
+                Thread.Sleep(10);
+        }
+
         [Fact]
         public void GetBinNumber_GivesTheValidBinWithTheLargestSum_OrNullWithoutExternalPayments()
         {
@@ -66,13 +73,6 @@ namespace Plugin.SailPlay.Tests
 
             Assert.Same(order, order.TrySetExternalData("key", 42).GetCurrentVersion());
             Assert.Equal(42, order.GetExternalData<int>("key"));
-        }
-
-        private static void WaitFor(Func<bool> condition)
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(10);
-            while (!condition() && DateTime.UtcNow < deadline)
-                Thread.Sleep(10);
         }
 
         [Fact]
