@@ -76,65 +76,65 @@ namespace Plugin.SailPlay.App.Extensions
                         });
                         break;
 
-                    case IOrderCompoundItem whopper:
-                        if (whopper.PrimaryComponent is not null)
+                    case IOrderCompoundItem orderCompoundItem:
+                        if (orderCompoundItem.PrimaryComponent is not null)
                         {
                             result.Add(new Product
                             {
-                                Id = Math.Abs(whopper.Id.ToInt32() + whopper.PrimaryComponent.Id.ToInt32()),
-                                Sku = whopper.PrimaryComponent.Product?.Number,
-                                Quantity = whopper.Amount,
-                                Price = whopper.PrimaryComponent.ResultSum,
+                                Id = Math.Abs(orderCompoundItem.Id.ToInt32() + orderCompoundItem.PrimaryComponent.Id.ToInt32()),
+                                Sku = orderCompoundItem.PrimaryComponent.Product?.Number,
+                                Quantity = orderCompoundItem.Amount,
+                                Price = orderCompoundItem.PrimaryComponent.ResultSum,
                                 IsModifer = false,
-                                ParentPositionNum = Math.Abs(whopper.Id.ToInt32())
+                                ParentPositionNum = Math.Abs(orderCompoundItem.Id.ToInt32())
                             });
-                            whopper.PrimaryComponent.Modifiers
+                            orderCompoundItem.PrimaryComponent.Modifiers
                                 ?.ToList()
                                 .ForEach(modifier => result.Add(new Product
                                 {
-                                    Id = Math.Abs(whopper.Id.ToInt32() + modifier.Id.ToInt32()),
+                                    Id = Math.Abs(orderCompoundItem.Id.ToInt32() + modifier.Id.ToInt32()),
                                     Sku = modifier.Product?.Number,
                                     Quantity = modifier.Amount,
                                     Price = modifier.ResultSum,
                                     IsModifer = true,
-                                    ParentPositionNum = Math.Abs(whopper.Id.ToInt32() + whopper.PrimaryComponent.Id.ToInt32())
+                                    ParentPositionNum = Math.Abs(orderCompoundItem.Id.ToInt32() + orderCompoundItem.PrimaryComponent.Id.ToInt32())
                                 }));
                         }
 
-                        if (whopper.SecondaryComponent is not null)
+                        if (orderCompoundItem.SecondaryComponent is not null)
                         {
                             result.Add(new Product
                             {
-                                Id = Math.Abs(whopper.Id.ToInt32() + whopper.SecondaryComponent.Id.ToInt32()),
-                                Sku = whopper.SecondaryComponent.Product?.Number,
-                                Quantity = whopper.Amount,
-                                Price = whopper.SecondaryComponent.ResultSum,
+                                Id = Math.Abs(orderCompoundItem.Id.ToInt32() + orderCompoundItem.SecondaryComponent.Id.ToInt32()),
+                                Sku = orderCompoundItem.SecondaryComponent.Product?.Number,
+                                Quantity = orderCompoundItem.Amount,
+                                Price = orderCompoundItem.SecondaryComponent.ResultSum,
                                 IsModifer = false,
-                                ParentPositionNum = Math.Abs(whopper.Id.ToInt32())
+                                ParentPositionNum = Math.Abs(orderCompoundItem.Id.ToInt32())
                             });
-                            whopper.SecondaryComponent.Modifiers
+                            orderCompoundItem.SecondaryComponent.Modifiers
                                 ?.ToList()
                                 .ForEach(modifier => result.Add(new Product
                                 {
-                                    Id = Math.Abs(whopper.Id.ToInt32() + modifier.Id.ToInt32()),
+                                    Id = Math.Abs(orderCompoundItem.Id.ToInt32() + modifier.Id.ToInt32()),
                                     Sku = modifier.Product?.Number,
                                     Quantity = modifier.Amount,
                                     Price = modifier.ResultSum,
                                     IsModifer = true,
-                                    ParentPositionNum = Math.Abs(whopper.Id.ToInt32() + whopper.SecondaryComponent.Id.ToInt32())
+                                    ParentPositionNum = Math.Abs(orderCompoundItem.Id.ToInt32() + orderCompoundItem.SecondaryComponent.Id.ToInt32())
                                 }));
                         }
 
-                        whopper.CommonModifiers
+                        orderCompoundItem.CommonModifiers
                             ?.ToList()
                             .ForEach(modifier => result.Add(new Product
                             {
-                                Id = Math.Abs(whopper.Id.ToInt32() + modifier.Id.ToInt32()),
+                                Id = Math.Abs(orderCompoundItem.Id.ToInt32() + modifier.Id.ToInt32()),
                                 Sku = modifier.Product?.Number,
                                 Quantity = modifier.Amount,
                                 Price = modifier.ResultSum,
                                 IsModifer = true,
-                                ParentPositionNum = Math.Abs(whopper.Id.ToInt32())
+                                ParentPositionNum = Math.Abs(orderCompoundItem.Id.ToInt32())
                             }));
                         break;
                 }

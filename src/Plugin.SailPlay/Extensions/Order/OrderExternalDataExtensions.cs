@@ -18,7 +18,7 @@ namespace Plugin.SailPlay.App.Extensions.Order
             .Or<EntityModifiedException>()
             .Or<RemotingException>()
             .Or<AggregateException>()
-            .WaitAndRetry(5, (item) => TimeSpan.FromMilliseconds(500), (ex, timeSpan, retryNumber, context) =>
+            .WaitAndRetry(5, retryNumber => TimeSpan.FromMilliseconds(500), (ex, timeSpan, retryNumber, context) =>
             {
                 Log.Information("Set external data failed. ErrorType={ErrorType}. ErrorMessage={ErrorMessage}. Waiting {TimeSpan} before retrying. Attempt number {RetryNumber}.",
                     ex.GetType(), ex.Message, timeSpan, retryNumber);
