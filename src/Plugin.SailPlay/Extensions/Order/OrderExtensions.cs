@@ -35,9 +35,7 @@ namespace Plugin.SailPlay.App.Extensions.Order
                     if (bin == null || string.IsNullOrWhiteSpace(bin.Bin))
                         continue;
 
-                    var binParseTarget = bin.Bin;
-
-                    if (binParseTarget == null || !regex.IsMatch(binParseTarget))
+                    if (bin.Bin == null || !regex.IsMatch(bin.Bin))
                         continue;
 
                     if (!binSums.ContainsKey(bin.Bin))

@@ -22,7 +22,7 @@ namespace Plugin.SailPlay.App.Extensions.Order.SailPlay
             new
             {
                 CashierId = (attributes.CashierId ?? operationService.GetCurrentUser().Id).ToString() ?? string.Empty,
-                WaiterId = (attributes.WaiterId)?.ToString() ?? string.Empty,
+                WaiterId = attributes.WaiterId?.ToString() ?? string.Empty,
                 EmployeeWithOpenshift = attributes.EmployeeWithOpenshift ?? string.Empty,
                 DeliveryType = attributes.DeliveryType ?? string.Empty
             }, operationService);
