@@ -35,7 +35,7 @@ namespace Plugin.SailPlay.App.Extensions.Order
                     if (bin == null || string.IsNullOrWhiteSpace(bin.Bin))
                         continue;
 
-                    if (bin.Bin == null || !regex.IsMatch(bin.Bin))
+                    if (!regex.IsMatch(bin.Bin))
                         continue;
 
                     if (!binSums.ContainsKey(bin.Bin))
